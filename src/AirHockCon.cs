@@ -195,9 +195,9 @@ public class AirHockCon : MonoBehaviour {
         goalWait = true;
 
         gc.audioCon.PlaySound(SoundAction.BallInPool);
-        // The effect is chosen after the score changes, so the winning goal shows Victory instead
+        // The effect is chosen after the score changes, so the winning goal shows Win instead
         // of Goal.
-        uiCon.SetEffect(TestVictory(scores) ? UIEffect.Victory : UIEffect.Goal, inPool);
+        uiCon.SetEffect(TestVictory(scores) ? UIEffect.Win : UIEffect.Goal, inPool);
     }
 
     private void SetBallAtSpawn(Actor spawnArea){

@@ -23,6 +23,7 @@ public class MGPanelController : MonoBehaviour{
     private GameServerDataMass mySerwerData;
     private GameClientDataMass myClientData;
     bool myServerDataReady;
+    [SerializeField]
     string serverURL = "http://games.example/Games/games.php";
     string cahceFileName = "cachedgamesdata.nr";
 
