@@ -178,10 +178,6 @@ public class MGPanelController : MonoBehaviour{
     {
         Debug.Log("serverData: " + serverData.gsdMass.Count + " vs client data: " + clientData.gsdMass.Count);
 
-        if (clientData.gsdMass.Count == 0)
-        {
-            return serverData;
-        }
         GameServerDataMass needData = new GameServerDataMass();
         foreach (var serverItem in serverData.gsdMass)
         {
@@ -248,6 +244,7 @@ public class MGPanelController : MonoBehaviour{
         clientData.Link = (gsd.Link);
         clientData.spriteBytes = downloadedImage.bytes;
         Debug.Log("Added element to cache: " + clientData.Name);
+        myClientData.gsdMass.RemoveAll(cached => cached.Name == clientData.Name);
         myClientData.gsdMass.Add(clientData);
     }
 

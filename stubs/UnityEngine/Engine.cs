@@ -14,6 +14,8 @@ namespace UnityEngine
         public const float FrameTime = 1f / 60, FixedStep = 0.02f;
         /// <summary>Where the screen and what the player prints go.</summary>
         public static TextWriter Out = Console.Out;
+        /// <summary>Whether wait runs the frames at the pace of the clock, as a player does; tests run them at once.</summary>
+        public static bool RealTime = true;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static bool quit;
@@ -98,7 +100,12 @@ namespace UnityEngine
                 case "quit": return false;
                 case "show": Show(); return true;
                 case "wait" when n.Length == 1:
-                    for (int i = 0; i < Math.Round(n[0] / FrameTime) && !quit; i++) Frame();
+                    var clock = System.Diagnostics.Stopwatch.StartNew();
+                    for (int i = 1; i <= Math.Round(n[0] / FrameTime) && !quit; i++)
+                    {
+                        Frame();
+                        if (RealTime) System.Threading.Thread.Sleep(Math.Max(0, (int)(i * FrameTime * 1000 - clock.ElapsedMilliseconds)));
+                    }
                     return true;
                 case "click" when w.Length > 1:
                     string target = line.Substring(line.IndexOf("click") + 5).Trim();
