@@ -8,7 +8,7 @@ using Xunit;
 
 public class MoreGamesTests : GameTest
 {
-    readonly string served = Directory.CreateTempSubdirectory().FullName;
+    readonly string served;
     readonly int port;
     string Url => "http://127.0.0.1:" + port + "/Games/games.php";
     string Cache => Path.Combine(data, "cachedgamesdata.nr");
@@ -19,6 +19,7 @@ public class MoreGamesTests : GameTest
         probe.Start();
         port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
+        served = Directory.CreateDirectory(Path.Combine(data, "served")).FullName;
         File.Copy(Path.Combine(AppContext.BaseDirectory, "games.json"), Path.Combine(served, "games.json"));
         Directory.CreateDirectory(Path.Combine(served, "icons"));
         foreach (string icon in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "icons")))

@@ -51,8 +51,8 @@ namespace UnityEngine
     {
         /// <summary>Whether the height y is within the collider's own height (its y scale).</summary>
         internal bool Level(float y) => Math.Abs(y - transform.position.y) < transform.localScale.y / 2;
-        /// <summary>Whether a circle at p of radius r touches this collider, where, and the normal towards p.</summary>
-        internal abstract bool Contact(Vector3 p, float r, out Vector3 point, out Vector3 normal);
+        /// <summary>Whether a circle at p of radius r, moving at v, touches this collider, where, and the normal towards p.</summary>
+        internal abstract bool Contact(Vector3 p, float r, Vector3 v, out Vector3 point, out Vector3 normal);
         internal abstract bool Raycast(Ray ray, out float distance);
     }
 
@@ -60,13 +60,17 @@ namespace UnityEngine
     {
         internal float radius => transform.localScale.x / 2;
 
-        internal override bool Contact(Vector3 p, float r, out Vector3 point, out Vector3 normal)
+        internal override bool Contact(Vector3 p, float r, Vector3 v, out Vector3 point, out Vector3 normal)
         {
-            Vector3 c = transform.position, d = new Vector3(p.x - c.x, 0, p.z - c.z);
-            float m = d.magnitude;
-            normal = m > 0 ? d / m : new Vector3(0, 0, c.z > 0 ? -1 : 1);
+            // Swept over the step: where this circle, moving relative to the body, first touched it.
+            Vector3 c = transform.position, move = ((GetComponent<Rigidbody>()?.velocity ?? Vector3.zero) - v) * Engine.FixedStep;
+            Vector3 f = new Vector3(p.x - c.x + move.x, 0, p.z - c.z + move.z), m = new Vector3(move.x, 0, move.z);
+            float a = Vector3.Dot(m, m), b = -2 * Vector3.Dot(f, m), reach = (r + radius) * (r + radius), k = Vector3.Dot(f, f) - reach;
+            float t = k <= 0 ? (Vector3.Dot(f - m, f - m) < reach ? 1 : 2) : a == 0 || b * b < 4 * a * k ? 2 : (-b - Mathf.Sqrt(b * b - 4 * a * k)) / (2 * a);
+            Vector3 d = f - m * t;
+            normal = d.magnitude > 0 ? d / d.magnitude : new Vector3(0, 0, c.z > 0 ? -1 : 1);
             point = c + normal * radius;
-            return m < r + radius;
+            return t >= 0 && t <= 1;
         }
 
         internal override bool Raycast(Ray ray, out float distance)
@@ -80,7 +84,7 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        internal override bool Contact(Vector3 p, float r, out Vector3 point, out Vector3 normal)
+        internal override bool Contact(Vector3 p, float r, Vector3 v, out Vector3 point, out Vector3 normal)
         {
             Vector3 c = transform.position, h = transform.localScale / 2;
             point = new Vector3(Math.Clamp(p.x, c.x - h.x, c.x + h.x), c.y, Math.Clamp(p.z, c.z - h.z, c.z + h.z));
@@ -188,7 +192,7 @@ namespace UnityEngine
                 foreach (Collider other in Active<Collider>().Where(c => c.gameObject != b.gameObject && c.Level(b.position.y)).ToList())
                 {
                     Vector3 p = b.position;
-                    if (!other.Contact(p, me.radius, out Vector3 q, out Vector3 n)) continue;
+                    if (!other.Contact(p, me.radius, b.velocity, out Vector3 q, out Vector3 n)) continue;
                     b.position = new Vector3(q.x, p.y, q.z) + n * me.radius;
                     Vector3 ov = other.GetComponent<Rigidbody>()?.velocity ?? Vector3.zero, v = b.velocity;
                     if (Vector3.Dot(v - ov, n) < 0) b.velocity = v - n * (2 * Vector3.Dot(v, n)) + ov;
