@@ -315,7 +315,11 @@ public class Scene
 
     static Sprite Blank(string name) => Sprite.Create(new Texture2D(64, 64) { name = name }, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
 
-    /// <summary>Sets a serialized field by name, private ones too, as Unity's scene loader does.</summary>
-    static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    /// <summary>Sets a serialized field by name, a private one with [SerializeField] too, as Unity's scene loader does.</summary>
+    static void Set(object target, string name, object value)
+    {
+        FieldInfo field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (!field.IsPublic && !field.IsDefined(typeof(SerializeField))) throw new ArgumentException(name + " is not serialized");
+        field.SetValue(target, value);
+    }
 }

@@ -44,11 +44,14 @@ public class GamesServer
         listener.Start();
         new Thread(() =>
         {
-            try
+            while (true)
             {
-                while (true) Answer(listener.GetContext(), dataFile);
+                HttpListenerContext context;
+                try { context = listener.GetContext(); }
+                catch (Exception) { return; } // closed
+                try { Answer(context, dataFile); }
+                catch (Exception e) { Console.Error.WriteLine(e.Message); }
             }
-            catch (Exception) when (!listener.IsListening) { }
         }) { IsBackground = true }.Start();
         return listener;
     }
