@@ -75,6 +75,7 @@ public class MoreGamesTests : GameTest
         string shown = Panel(2);
         Assert.DoesNotContain("\"Word Hunt\"\n", shown);
         Assert.Contains("\"Space Race\"", shown);
+        Assert.Single(shown.Split("\"Air Hockey\"\n").Skip(1));
         Assert.DoesNotContain("Word Hunt", File.ReadAllText(Cache));
     }
 

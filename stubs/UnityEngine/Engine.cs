@@ -248,6 +248,13 @@ namespace UnityEngine
         /// <summary>Appends to Player.log in the data folder, as a Unity player does.</summary>
         public static void Log(object message) =>
             File.AppendAllText(Path.Combine(Application.persistentDataPath, "Player.log"), message + Environment.NewLine);
+
+        /// <summary>As a Unity player does, a script's exception is logged and the game goes on; it is told on stderr too.</summary>
+        public static void LogException(Exception exception)
+        {
+            Log(exception);
+            Console.Error.WriteLine(exception.Message);
+        }
     }
 
     /// <summary>Kept in the file "prefs" in the data folder; Save writes it.</summary>

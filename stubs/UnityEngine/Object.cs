@@ -164,7 +164,8 @@ namespace UnityEngine
             var key = (GetType(), message);
             if (!messages.TryGetValue(key, out MethodInfo method))
                 messages[key] = method = GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args.Select(a => a.GetType()).ToArray(), null);
-            method?.Invoke(this, args);
+            try { method?.Invoke(this, args); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
     }
 
@@ -196,7 +197,7 @@ namespace UnityEngine
         internal void Step()
         {
             try { done = !routine.MoveNext(); }
-            catch (Exception e) { done = true; Debug.Log(e); }
+            catch (Exception e) { done = true; Debug.LogException(e); }
         }
     }
 }
