@@ -160,66 +160,66 @@ public class Scene
         ui.graphic = graphic;
         ui.readyColor = new Color(1, 0.92f, 0.016f);
         ui.effectPanels = new[] { "upEffect", "dwEffect" }.Select(n => (RectTransform)Panel(canvas, n, true).transform).ToArray();
-        Txt(ui.effectPanels[0], "gmUpPlayerGoal");
-        Txt(ui.effectPanels[1], "gmDwPlayerGoal");
+        AddText(ui.effectPanels[0], "gmUpPlayerGoal");
+        AddText(ui.effectPanels[1], "gmDwPlayerGoal");
 
         GameObject start = ui.startPanel = Panel(canvas, "startPanel", true);
-        Btn(start, "mmSingle", ui.ClickOnPlaySingle);
-        Btn(start, "mmWithFriend", ui.ClickOnPlayWithFriend);
-        Btn(start, "mmOptions", ui.ClickOnOptionsOpen);
-        Btn(start, "mmMoreGames", ui.ClickOnMGPanel);
+        AddButton(start, "mmSingle", ui.ClickOnPlaySingle);
+        AddButton(start, "mmWithFriend", ui.ClickOnPlayWithFriend);
+        AddButton(start, "mmOptions", ui.ClickOnOptionsOpen);
+        AddButton(start, "mmMoreGames", ui.ClickOnMGPanel);
 
         GameObject heavi = ui.heaviPanel = Panel(canvas, "heaviPanel");
-        Txt(heavi.transform, "playerLevel");
-        Btn(heavi, "plEsay", () => ui.ChooseHeaviBot(1));
-        Btn(heavi, "plNormal", () => ui.ChooseHeaviBot(2));
-        Btn(heavi, "plHard", () => ui.ChooseHeaviBot(3));
+        AddText(heavi.transform, "playerLevel");
+        AddButton(heavi, "plEsay", () => ui.ChooseHeaviBot(1));
+        AddButton(heavi, "plNormal", () => ui.ChooseHeaviBot(2));
+        AddButton(heavi, "plHard", () => ui.ChooseHeaviBot(3));
 
         GameObject game = ui.gamePanel = Panel(canvas, "gamePanel");
-        ui.curCount = Txt(game.transform, "curCount");
-        Txt(game.transform, "gmWhite");
-        Txt(game.transform, "gmBlack");
-        Btn(game, "gmOptions", ui.ClickOnOptionsOpen);
-        Btn(game, "gmToMenu", ui.ClickOnQuitToMenu);
-        Btn(game, "Restart", ui.Restart, "Restart");
+        ui.curCount = AddText(game.transform, "curCount");
+        AddText(game.transform, "gmWhite");
+        AddText(game.transform, "gmBlack");
+        AddButton(game, "gmOptions", ui.ClickOnOptionsOpen);
+        AddButton(game, "gmToMenu", ui.ClickOnQuitToMenu);
+        AddButton(game, "Restart", ui.Restart, "Restart");
 
         GameObject vic = ui.vicPanel = Panel(canvas, "vicPanel");
-        ui.vicText = Txt(vic.transform, "vicText");
-        Txt(vic.transform, "gmVicWhite");
-        Txt(vic.transform, "gmVicBlack");
-        Btn(vic, "gmPlayAgain", ui.PlayAgain);
-        Btn(vic, "gmQuite", ui.Quit);
+        ui.vicText = AddText(vic.transform, "vicText");
+        AddText(vic.transform, "gmVicWhite");
+        AddText(vic.transform, "gmVicBlack");
+        AddButton(vic, "gmPlayAgain", ui.PlayAgain);
+        AddButton(vic, "gmQuite", ui.Quit);
 
         GameObject options = ui.optionsPanel = Panel(canvas, "optionsPanel");
         ui.zaslon = Panel(canvas, "zaslon");
-        Txt(options.transform, "opSoundVolume");
-        ui.volumeSounds = Sld(options, "volumeSounds", 0, 1, false, ui.SliderChangeSound);
-        Txt(options.transform, "opMusicVolume");
-        ui.volumeMusic = Sld(options, "volumeMusic", 0, 1, false, ui.SliderChangeMusic);
-        Txt(options.transform, "opPlayBy");
-        ui.playByWhite = Sld(options, "playByWhite", 0, 1, true, ui.SliderChangePlayBy);
-        Txt(options.transform, "opRotateCamera");
-        ui.rotCam = Sld(options, "rotCam", 0, 1, true, ui.SliderChangeRotCam);
-        Txt(options.transform, "opEnemyPower");
-        ui.botPower = Sld(options, "botPower", 1, 3, true, ui.SliderChangeBotPow);
-        Btn(options, "opLanguage", ui.ClickonChangeLanguage);
+        AddText(options.transform, "opSoundVolume");
+        ui.volumeSounds = AddSlider(options, "volumeSounds", 0, 1, false, ui.SliderChangeSound);
+        AddText(options.transform, "opMusicVolume");
+        ui.volumeMusic = AddSlider(options, "volumeMusic", 0, 1, false, ui.SliderChangeMusic);
+        AddText(options.transform, "opPlayBy");
+        ui.playByWhite = AddSlider(options, "playByWhite", 0, 1, true, ui.SliderChangePlayBy);
+        AddText(options.transform, "opRotateCamera");
+        ui.rotCam = AddSlider(options, "rotCam", 0, 1, true, ui.SliderChangeRotCam);
+        AddText(options.transform, "opEnemyPower");
+        ui.botPower = AddSlider(options, "botPower", 1, 3, true, ui.SliderChangeBotPow);
+        AddButton(options, "opLanguage", ui.ClickonChangeLanguage);
         ui.boardsListElement = Picker(options, "board", GraphicElement.Board);
         ui.ballsListElement = Picker(options, "puck", GraphicElement.Puk);
         ui.player_1_ListElement = Picker(options, "paddle1", GraphicElement.Player_1);
         ui.player_2_ListElement = Picker(options, "paddle2", GraphicElement.Player_2);
-        Btn(options, "opClose", ui.ClickOnOptionsClose);
+        AddButton(options, "opClose", ui.ClickOnOptionsClose);
 
         GameObject games = ui.mgPanel = Panel(canvas, "mgPanel");
-        Btn(games, "mgClose", ui.ClickOnOptionsClose);
-        GameObject list = UI(games.transform, "gamesList");
+        AddButton(games, "mgClose", ui.ClickOnOptionsClose);
+        GameObject list = UIObject(games.transform, "gamesList");
         mg.elementsTransform = list.transform;
         mg.elementsList = new List<MGElement> { Element(list.transform, "MGElement0"), Element(list.transform, "MGElement1") };
         mg.elementPref = Element(null, "MGElement");
         mg.elementPref.gameObject.SetActive(false);
-        mg.testRawImage = UI(games.transform, "testRawImage", typeof(RawImage)).GetComponent<RawImage>();
-        mg.testConsoleText = Txt(games.transform, "testConsoleText");
-        Btn(games, "StartTest", mg.StartTest, "StartTest");
-        Btn(games, "TestClearCache", mg.TestClearCache, "TestClearCache");
+        mg.testRawImage = UIObject(games.transform, "testRawImage", typeof(RawImage)).GetComponent<RawImage>();
+        mg.testConsoleText = AddText(games.transform, "testConsoleText");
+        AddButton(games, "StartTest", mg.StartTest, "StartTest");
+        AddButton(games, "TestClearCache", mg.TestClearCache, "TestClearCache");
         if (gamesServer != null) Set(mg, "serverURL", gamesServer);
 
         // Each label of the InterfaceText is the text of that name.
@@ -244,7 +244,7 @@ public class Scene
     }
 
     /// <summary>A UI object below the parent, laid out in a column.</summary>
-    static GameObject UI(Transform parent, string name, params Type[] components)
+    static GameObject UIObject(Transform parent, string name, params Type[] components)
     {
         int row = parent.childCount;
         GameObject o = Child(parent, name, components.Append(typeof(RectTransform)).ToArray());
@@ -259,23 +259,23 @@ public class Scene
         return o;
     }
 
-    Text Txt(Transform parent, string name)
+    Text AddText(Transform parent, string name)
     {
-        return texts[name] = UI(parent, name, typeof(Text)).GetComponent<Text>();
+        return texts[name] = UIObject(parent, name, typeof(Text)).GetComponent<Text>();
     }
 
-    Button Btn(GameObject parent, string name, UnityAction onClick, string label = "")
+    Button AddButton(GameObject parent, string name, UnityAction onClick, string label = "")
     {
-        var button = UI(parent.transform, name, typeof(Button)).GetComponent<Button>();
+        var button = UIObject(parent.transform, name, typeof(Button)).GetComponent<Button>();
         button.onClick.AddListener(onClick);
         texts[name] = Child(button.transform, name, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
         texts[name].text = label;
         return button;
     }
 
-    static Slider Sld(GameObject parent, string name, float min, float max, bool whole, UnityAction onChange)
+    static Slider AddSlider(GameObject parent, string name, float min, float max, bool whole, UnityAction onChange)
     {
-        var slider = UI(parent.transform, name, typeof(Slider)).GetComponent<Slider>();
+        var slider = UIObject(parent.transform, name, typeof(Slider)).GetComponent<Slider>();
         slider.minValue = min;
         slider.maxValue = max;
         slider.wholeNumbers = whole;
@@ -286,20 +286,20 @@ public class Scene
     /// <summary>A skin picker: two Images that slide, left and right buttons, and its blank sprites.</summary>
     ListElements Picker(GameObject parent, string name, GraphicElement element)
     {
-        var eli = UI(parent.transform, name, typeof(ElementsListUi)).GetComponent<ElementsListUi>();
+        var eli = UIObject(parent.transform, name, typeof(ElementsListUi)).GetComponent<ElementsListUi>();
         eli.uiCon = ui;
         eli.myElement = element;
         Image[] images = Enumerable.Range(0, 2).Select(i => Child(eli.transform, name + "Image" + i, typeof(RectTransform), typeof(Image)).GetComponent<Image>()).ToArray();
         Set(eli, "elementsImage", images);
         Set(eli, "elementsRect", images.Select(i => (RectTransform)i.transform).ToArray());
-        Btn(eli.gameObject, name + "Left", eli.ClickLeft, "<");
-        Btn(eli.gameObject, name + "Right", eli.ClickRight, ">");
+        AddButton(eli.gameObject, name + "Left", eli.ClickLeft, "<");
+        AddButton(eli.gameObject, name + "Right", eli.ClickRight, ">");
         return new ListElements { eli = eli, elements = Enumerable.Range(0, Skins).Select(i => Blank(name.TrimEnd('1', '2') + i)).ToList() };
     }
 
     MGElement Element(Transform list, string name)
     {
-        GameObject o = list == null ? new GameObject(name, typeof(RectTransform), typeof(Button), typeof(MGElement)) : UI(list, name, typeof(Button), typeof(MGElement));
+        GameObject o = list == null ? new GameObject(name, typeof(RectTransform), typeof(Button), typeof(MGElement)) : UIObject(list, name, typeof(Button), typeof(MGElement));
         var element = o.GetComponent<MGElement>();
         element.myObject = o;
         element.mainButton = o.GetComponent<Button>();
