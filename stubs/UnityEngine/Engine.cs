@@ -18,8 +18,7 @@ namespace UnityEngine
         public static bool RealTime = true;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static bool quit;
-        static bool loaded;
+        internal static bool quit, loaded;
         static float fixedTime;
 
         /// <summary>Clears the scene and sets the data folder, for a new scene to be built.</summary>

@@ -20,10 +20,14 @@ namespace UnityEngine
         {
             GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
             var map = new Dictionary<Object, Object>();
+            // The copy wakes only once it is whole.
+            bool loaded = Engine.loaded;
+            Engine.loaded = false;
             GameObject copy = CloneTree(source, map);
             copy.name = source.name + "(Clone)";
             foreach (var pair in map)
                 if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
+            Engine.loaded = loaded;
             Engine.Awaken();
             return (T)map[original];
         }
