@@ -45,13 +45,13 @@ namespace UnityEngine
             Frame();
         }
 
-        static List<MonoBehaviour> Active() => objects.Where(o => o.activeInHierarchy)
-            .SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+        /// <summary>The components of type T on objects active in the hierarchy, in scene order.</summary>
+        internal static List<T> Active<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
 
         internal static void Awaken()
         {
             if (!loaded) return;
-            foreach (MonoBehaviour b in Active().Where(b => !b.awoken))
+            foreach (MonoBehaviour b in Active<MonoBehaviour>().Where(b => !b.awoken))
             {
                 b.awoken = true;
                 b.Send("Awake");
@@ -62,7 +62,7 @@ namespace UnityEngine
         {
             Time.time += FrameTime;
             Awaken();
-            foreach (MonoBehaviour b in Active().Where(b => !b.started))
+            foreach (MonoBehaviour b in Active<MonoBehaviour>().Where(b => !b.started))
             {
                 b.started = true;
                 b.Send("Start");
@@ -70,11 +70,11 @@ namespace UnityEngine
             bool stepped = false;
             for (Time.deltaTime = FixedStep; fixedTime + FixedStep <= Time.time + 1e-5f; fixedTime += FixedStep, stepped = true)
             {
-                foreach (MonoBehaviour b in Active()) b.Send("FixedUpdate");
+                foreach (MonoBehaviour b in Active<MonoBehaviour>()) b.Send("FixedUpdate");
                 Physics.Step();
             }
             Time.deltaTime = FrameTime;
-            foreach (MonoBehaviour b in Active()) b.Send("Update");
+            foreach (MonoBehaviour b in Active<MonoBehaviour>()) b.Send("Update");
             foreach (Coroutine c in coroutines.ToList().Where(c => c.Ready)) c.Step();
             coroutines.RemoveAll(c => c.done);
             // A key press lasts one frame, or until a frame that ran the physics step.
@@ -108,12 +108,12 @@ namespace UnityEngine
                     return true;
                 case "click" when w.Length > 1:
                     string target = line.Substring(line.IndexOf("click") + 5).Trim();
-                    Button button = Active().OfType<Button>().FirstOrDefault(b => b.name == target || b.label?.text == target);
+                    Button button = Active<Button>().FirstOrDefault(b => b.name == target || b.label?.text == target);
                     if (button == null) return Say("no button " + target);
                     button.onClick.Invoke();
                     break;
                 case "slide" when n.Length == 2:
-                    Slider slider = Active().OfType<Slider>().FirstOrDefault(s => s.name == w[1]);
+                    Slider slider = Active<Slider>().FirstOrDefault(s => s.name == w[1]);
                     if (slider == null) return Say("no slider " + w[1]);
                     slider.value = n[1];
                     break;

@@ -162,13 +162,11 @@ namespace UnityEngine
     {
         internal static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
-        static IEnumerable<T> Active<T>() => Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>());
-
         /// <summary>The nearest collider on the mask's layers along the ray, within maxDistance.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
         {
             hit = new RaycastHit { distance = float.MaxValue };
-            foreach (Collider c in Active<Collider>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
+            foreach (Collider c in Engine.Active<Collider>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
                 if (c.Raycast(ray, out float d) && d <= maxDistance && d < hit.distance)
                     hit = new RaycastHit { point = ray.origin + ray.direction * d, distance = d, collider = c };
             return hit.collider != null;
@@ -182,14 +180,14 @@ namespace UnityEngine
         internal static void Step()
         {
             float dt = Engine.FixedStep;
-            List<Rigidbody> bodies = Active<Rigidbody>().ToList();
+            List<Rigidbody> bodies = Engine.Active<Rigidbody>();
             foreach (Rigidbody b in bodies) b.Move(dt);
             var now = new HashSet<(Collider, Collider)>();
             foreach (Rigidbody b in bodies.Where(b => !b.isKinematic))
             {
                 SphereCollider me = b.GetComponent<SphereCollider>();
                 if (me == null) continue;
-                foreach (Collider other in Active<Collider>().Where(c => c.gameObject != b.gameObject && c.Level(b.position.y)).ToList())
+                foreach (Collider other in Engine.Active<Collider>().Where(c => c.gameObject != b.gameObject && c.Level(b.position.y)))
                 {
                     Vector3 p = b.position;
                     if (!other.Contact(p, me.radius, b.velocity, out Vector3 q, out Vector3 n)) continue;
