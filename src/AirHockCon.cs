@@ -99,11 +99,12 @@ public class AirHockCon : MonoBehaviour {
             case GameType.WithFriend :  SetCameraState(CameraState.WithFriend);  break;
         }
 
-        // Position is set before Sleep and the velocity is zeroed so the puck carries no motion
-        // from the last round.
+        // Position is set before Sleep and the velocity, with the one kept for a pause, is zeroed
+        // so the puck carries no motion from the last round.
         ballRig.position = new Vector3(0, 1, 0);
         ballRig.Sleep();
         ballRig.velocity = Vector3.zero;
+        lastForce = Vector3.zero;
 
         playersStuffs[0].Reset();
         playersStuffs[1].Reset();

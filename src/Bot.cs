@@ -154,7 +154,7 @@ public class Bot : MonoBehaviour
 
                     float dist_ATBStuff;
 
-                    dist_ATBStuff = atRoad.GetXByY(myStuff.myRigidbody.position.y) - myStuff.myRigidbody.position.x;
+                    dist_ATBStuff = atRoad.GetXByY(myStuff.myRigidbody.position.z) - myStuff.myRigidbody.position.x;
 
                     if(dist_ATBStuff > minDistToNeedAttack)
                     {
@@ -182,7 +182,7 @@ public class Bot : MonoBehaviour
 
                 float dist_ATPStuff;
 
-                dist_ATPStuff = road.GetXByY(myStuff.myRigidbody.position.y) - myStuff.myRigidbody.position.x;
+                dist_ATPStuff = road.GetXByY(myStuff.myRigidbody.position.z) - myStuff.myRigidbody.position.x;
 
                 
 
@@ -306,7 +306,7 @@ public class Bot : MonoBehaviour
                     if(ballPos.x > myPoolCenter.x) { variabelActions.Add(BotActions.ProtectPoolRight); }
                 }
 
-                if( Mathf.Abs(ballDir.z) < 50 && ballPos.z < myPos.z )
+                if( ballPow < 50 && ballPos.z < myPos.z )
                 {
                     if(esBrd != BoardSector.LeftUp && esBrd != BoardSector.LeftDw){ variabelActions.Add(BotActions.AttackToBortLeft); }
                     if(esBrd != BoardSector.RightUp && esBrd != BoardSector.RightDw){ variabelActions.Add(BotActions.AttackToBortRight); }

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 
@@ -272,7 +273,7 @@ public class MGPanelController : MonoBehaviour{
     float StringToFloat(string data)
     {
         float version = 0;
-        float.TryParse(data, out version);
+        float.TryParse(data, NumberStyles.Float, CultureInfo.InvariantCulture, out version);
         return version;
     }
 

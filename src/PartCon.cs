@@ -22,7 +22,7 @@ public class PartCon : MonoBehaviour {
 		if (Mathf.Abs(velocity.x) < 40 && Mathf.Abs(velocity.z) < 40) {
 			return;
 		}
-		Vector3 pos = velocity - point;
+		Vector3 pos = ballPos - point;
 		// The emitter sits at height 1 over the contact point.
 		Vector3 give = new Vector3 (point.x, 1, point.z);
 			Vector3 take = give + new Vector3 (pos.x, 0, pos.z);

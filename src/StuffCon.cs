@@ -45,5 +45,6 @@ public class StuffCon : MonoBehaviour {
 	public void Reset () {
 		myRigidbody.Sleep ();
 		myTransform.position = new Vector3 (spawnBordPos.x, 1, spawnBordPos.y);
+		lastPos = myTransform.position;
 	}
 }

@@ -25,6 +25,30 @@ public class MatchTests : GameTest
         Near(new Vector3(-5, 1, -10), scene.paddles[0].transform.position);
     }
 
+    static void Place(StuffCon paddle, Vector3 position)
+    {
+        paddle.transform.position = position;
+        paddle.MooveToPoint(position);
+    }
+
+    [Fact]
+    public void BotAttacksWhereItsLineLiesAtItsPaddlesDepthElseGoesForThePuck()
+    {
+        Launch();
+        Do("click mmSingle", "click plHard", "wait 3.2");
+        // Paddle 1 by the left wall, the puck at rest before the bot: it may attack the goal or bank off the right wall.
+        Place(scene.paddles[0], new Vector3(-10, 1, -5));
+        scene.puck.position = new Vector3(4, 1, 10);
+        scene.puck.Sleep();
+        foreach (var (action, aim) in new[] { (BotActions.AttackToPool, new Vector3(4.416f, 1, 14)), (BotActions.AttackToBortRight, new Vector3(4, 1, 10)) })
+        {
+            Place(scene.paddles[1], scene.bot.needStuffPos = new Vector3(4, 1, 20));
+            scene.bot.lastAction = action;
+            Engine.Frame();
+            Near(aim, scene.bot.needStuffPos);
+        }
+    }
+
     [Fact]
     public void WithAFriendBothPaddlesFollowTouchesOnTheirHalves()
     {
@@ -135,8 +159,12 @@ public class MatchTests : GameTest
 
         Shoot();
         Assert.Contains("text curCount \"1/0\"", Do("show"));
-        Do("wait 4", "click Restart");
+        Do("wait 4");
+        scene.puck.velocity = new Vector3(0, 0, -5);
+        Do("click gmOptions", "click opClose", "click Restart");
         Assert.Contains("text curCount \"0/0\"", Do("show"));
+        Do("wait 3.2");
+        Near(new Vector3(0, 1, 0), scene.puck.position);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -89,6 +90,18 @@ public class MoreGamesTests : GameTest
         File.Delete(Cache);
         Launch(Url);
         Assert.DoesNotContain("\"Air Hockey\"\n", Panel());
+    }
+
+    [Fact]
+    public void NewerVersionOfACachedGameIsFetchedAgainUnderACommaDecimalLocale()
+    {
+        using HttpListener server = Serve();
+        Launch(Url);
+        Assert.Contains("\"Space Race\"\nimage mainFace 64x64", Panel());
+        CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+        Edit(games => { Game(games, "Space Race")["Version"] = "1.3"; Game(games, "Space Race")["Icon"] = "words.png"; });
+        Do("click StartTest");
+        Assert.Contains("\"Space Race\"\nimage mainFace 48x48", Panel(2));
     }
 
     [Fact]
