@@ -104,7 +104,7 @@ public class AirHockCon : MonoBehaviour {
         ballRig.position = new Vector3(0, 1, 0);
         ballRig.Sleep();
         ballRig.velocity = Vector3.zero;
-        lastForce = Vector3.zero;
+        pausedVelocity = Vector3.zero;
 
         playersStuffs[0].Reset();
         playersStuffs[1].Reset();
@@ -130,7 +130,7 @@ public class AirHockCon : MonoBehaviour {
         gc.ObjReady();
         gc.audioCon.PlaySound(SoundAction.StartGame);
         gc.uiCon.SetEffect(UIEffect.Play, Actor.None);
-        SetPause(global::GameState.Play);
+        SetPause(GameState.Play);
     }
 
     /// <summary>
@@ -284,19 +284,15 @@ public class AirHockCon : MonoBehaviour {
         // motion eases out and reaches the target when rotTimer hits 1.
         if(rotTimer < 1){
             rotTimer += Time.deltaTime;
-            Vector3 ccc = cameraRot.localRotation.eulerAngles;
-            Vector3 cc =  Vector3.Lerp(ccc, cameraEndEuler, rotTimer);
-            cameraRot.localRotation = Quaternion.Euler(cc);
-            Vector3 ddd = cameraRot.localPosition;
-            Vector3 dd = Vector3.Lerp(ddd, cameraEndPosit, rotTimer);
-            cameraRot.localPosition = dd;
+            cameraRot.localRotation = Quaternion.Euler(Vector3.Lerp(cameraRot.localRotation.eulerAngles, cameraEndEuler, rotTimer));
+            cameraRot.localPosition = Vector3.Lerp(cameraRot.localPosition, cameraEndPosit, rotTimer);
             return false;
         }
         rotTimer = 0;
         return true;
     }
 
-    private Vector3 lastForce;
+    private Vector3 pausedVelocity;
 
     public void SetPause(GameState pause){
         GameState = pause;
@@ -304,14 +300,14 @@ public class AirHockCon : MonoBehaviour {
             case GameState.Pause :
                 // The velocity is stored before the body turns kinematic, so resuming restores the
                 // same motion.
-                lastForce = ballRig.velocity;
+                pausedVelocity = ballRig.velocity;
                 ballRig.Sleep();
                 ballRig.isKinematic = true;
                 break;
             case GameState.Play :
                 ballRig.isKinematic = false;
                 ballRig.WakeUp();
-                ballRig.velocity = lastForce;
+                ballRig.velocity = pausedVelocity;
                 break;
         }
     }
