@@ -24,7 +24,7 @@ public class AirHockCon : MonoBehaviour {
     public int playToScores = 7;
     public int[] scores = new int[2];
     private Actor lastPoolActor = Actor.None;
-    private GameOvn currentOwn;
+    private GameSettings currentSettings;
     private bool restart;
 
     private bool gameIsReady = true;
@@ -87,14 +87,14 @@ public class AirHockCon : MonoBehaviour {
     /// Resets scores and mallets and parks the puck at the centre; input stays off until GameReady
     /// runs.
     /// </summary>
-    public void IniciateGame(GameOvn curOwn){
-        currentOwn = curOwn;
+    public void IniciateGame(GameSettings settings){
+        currentSettings = settings;
         gameIniciated = true;
         goalCalc = false;
         scores = new int[2];
         gc.uiCon.WriteScores(scores);
 
-        switch(currentOwn.gameType){
+        switch(currentSettings.gameType){
             case GameType.Single :      SetCameraState(CameraState.Single);      break;
             case GameType.WithFriend :  SetCameraState(CameraState.WithFriend);  break;
         }
@@ -117,10 +117,10 @@ public class AirHockCon : MonoBehaviour {
 
     private void GameReady(){
         
-        playerInput.IniciatePlayerInput(currentOwn.gameType);
-        switch(currentOwn.gameType){
+        playerInput.IniciatePlayerInput(currentSettings.gameType);
+        switch(currentSettings.gameType){
             case GameType.Single :
-                botCon.StartBot(currentOwn.botPower);
+                botCon.StartBot(currentSettings.botPower);
                 SetCameraState(CameraState.Single);
                 break;
             case GameType.WithFriend :
@@ -134,11 +134,11 @@ public class AirHockCon : MonoBehaviour {
     }
 
     /// <summary>
-    /// currentOwn must already be set by IniciateGame, or the switch dereferences null.
+    /// currentSettings are those IniciateGame was last given; before any, the game type is Single.
     /// </summary>
     public void StopIniciatedGame(){
         playerInput.StopPlayerInput();
-        switch(currentOwn.gameType){
+        switch(currentSettings.gameType){
             case GameType.Single :      botCon.StopBot(); break;
             case GameType.WithFriend :  break;
         }
@@ -161,7 +161,7 @@ public class AirHockCon : MonoBehaviour {
     public void Restart(){
         restart = true;
         StopIniciatedGame();
-        IniciateGame(currentOwn);
+        IniciateGame(currentSettings);
         restart = false;
     }
 

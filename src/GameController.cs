@@ -25,10 +25,10 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void IniciateGame (GameType gameType) {
-		GameOvn gameOvn = new GameOvn();
-		gameOvn.gameType = gameType;
-		gameOvn.botPower = actualOptions.botPower;
-		obj.IniciateGame (gameOvn);
+		GameSettings gameSettings = new GameSettings();
+		gameSettings.gameType = gameType;
+		gameSettings.botPower = actualOptions.botPower;
+		obj.IniciateGame (gameSettings);
 	}
 
 	public void ObjBaner () {

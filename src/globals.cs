@@ -13,7 +13,7 @@ public enum CameraState {Single, WithFriend}
 /// Match start settings. firstActorStep is not set by IniciateGame, so it stays Player, the enum's
 /// first value.
 /// </summary>
-public struct GameOvn {
+public struct GameSettings {
 	public GameType gameType;
 	public Actor firstActorStep;
 	public int botPower;
