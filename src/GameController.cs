@@ -52,7 +52,7 @@ public class GameController : MonoBehaviour {
 	/// on, language from the system (Russian 1, else 0), and skins 0 except the second paddle at 1.
 	/// </summary>
 	public void ReadData () {
-		bool lalNew = false;
+		bool firstRun = false;
 		// botPower is never read here, so it stays 0. The slider mapping below turns anything
 		// other than 1 or 2 into 3.
 		actualOptions = new OptionsData();
@@ -60,7 +60,7 @@ public class GameController : MonoBehaviour {
 			actualOptions.volumeSound = PlayerPrefs.GetFloat ("vSound");
 		} else {
 			// Only a missing vSound key marks a first run.
-			lalNew = true;
+			firstRun = true;
 			actualOptions.volumeSound = 0.7f;
 		}
 		if(PlayerPrefs.HasKey("vMusic")) {
@@ -69,38 +69,32 @@ public class GameController : MonoBehaviour {
 			actualOptions.volumeMusic = 0.3f;
 		}
 		if(PlayerPrefs.HasKey("rCam")) {
-			int t = PlayerPrefs.GetInt ("rCam");
-			actualOptions.rotCam = (t == 1)? true : false;
+			actualOptions.rotCam = PlayerPrefs.GetInt ("rCam") == 1;
 		} else {
 			actualOptions.rotCam = true;
 		}
 		if(PlayerPrefs.HasKey("languageuse")) {
-			int t = PlayerPrefs.GetInt ("languageuse");
-			actualOptions.languageUse = t;
+			actualOptions.languageUse = PlayerPrefs.GetInt ("languageuse");
 		} else {
 			actualOptions.languageUse = (uiCon.systemLang == SystemLanguage.Russian)? 1 : 0;
 		}
 		if(PlayerPrefs.HasKey("graphBoard")) {
-			int t = PlayerPrefs.GetInt ("graphBoard");
-			actualOptions.graphBoard = t;
+			actualOptions.graphBoard = PlayerPrefs.GetInt ("graphBoard");
 		} else {
 			actualOptions.graphBoard = 0;
 		}
 		if(PlayerPrefs.HasKey("graphPuk")) {
-			int t = PlayerPrefs.GetInt ("graphPuk");
-			actualOptions.graphPuk = t;
+			actualOptions.graphPuk = PlayerPrefs.GetInt ("graphPuk");
 		} else {
 			actualOptions.graphPuk = 0;
 		}
 		if(PlayerPrefs.HasKey("graphPad_1")) {
-			int t = PlayerPrefs.GetInt ("graphPad_1");
-			actualOptions.graphPad_1 = t;
+			actualOptions.graphPad_1 = PlayerPrefs.GetInt ("graphPad_1");
 		} else {
 			actualOptions.graphPad_1 = 0;
 		}
 		if(PlayerPrefs.HasKey("graphPad_2")) {
-			int t = PlayerPrefs.GetInt ("graphPad_2");
-			actualOptions.graphPad_2 = t;
+			actualOptions.graphPad_2 = PlayerPrefs.GetInt ("graphPad_2");
 		} else {
 			actualOptions.graphPad_2 = 1;
 		}
@@ -118,7 +112,7 @@ public class GameController : MonoBehaviour {
 		}
 		// On a first run the language index is set again from the system language after the UI
 		// language has been applied.
-		if (lalNew) {
+		if (firstRun) {
 			actualOptions.languageUse = (uiCon.systemLang == SystemLanguage.Russian)? 1 : 0;
 		}
 		// Stored skin indices are used directly as list indices, so each must stay below its
