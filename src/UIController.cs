@@ -116,6 +116,7 @@ public class UIController : MonoBehaviour {
             gc.IniciateGame(GameType.Single);
             return;
         }
+        else
         {
            gc.IniciateGame(GameType.WithFriend);
             return;
@@ -140,7 +141,7 @@ public class UIController : MonoBehaviour {
 
     public void SliderChangePlayBy()
     {
-        gc.actualOptions.playByWhites = ((playByWhite.value == 1f) ? true : false);
+        gc.actualOptions.playByWhites = playByWhite.value == 1f;
     }
 
     public void SliderChangeBotPow()
@@ -150,7 +151,7 @@ public class UIController : MonoBehaviour {
 
     public void SliderChangeRotCam()
     {
-        gc.actualOptions.rotCam = ((rotCam.value == 1f) ? true : false);
+        gc.actualOptions.rotCam = rotCam.value == 1f;
     }
 
     public void ChooseHeaviBot(int heavi)
@@ -362,8 +363,8 @@ public class UIController : MonoBehaviour {
         Vector2[] startPos = new Vector2[2] {new Vector2(-600,80),new Vector2(600,-80)};
         Vector2[] endPos = new Vector2[2] { new Vector2(600, 80), new Vector2(-600, -80) };
 
-        effectPanels[0].anchoredPosition = Vector3.Lerp(startPos[0], endPos[0], effectTimer);
-        effectPanels[1].anchoredPosition = Vector3.Lerp(startPos[1], endPos[1], effectTimer);
+        effectPanels[0].anchoredPosition = Vector2.Lerp(startPos[0], endPos[0], effectTimer);
+        effectPanels[1].anchoredPosition = Vector2.Lerp(startPos[1], endPos[1], effectTimer);
         effectTimer += 0.01f * speedEffectFactor;
 
         if (effectTimer < 0.5f)
@@ -382,8 +383,8 @@ public class UIController : MonoBehaviour {
             {
             effectTimer = 0f;
             spanchTimer = 0f;
-            effectPanels[0].anchoredPosition = Vector3.Lerp(startPos[0], endPos[0], 1);
-            effectPanels[1].anchoredPosition = Vector3.Lerp(startPos[1], endPos[1], 1);
+            effectPanels[0].anchoredPosition = Vector2.Lerp(startPos[0], endPos[0], 1);
+            effectPanels[1].anchoredPosition = Vector2.Lerp(startPos[1], endPos[1], 1);
                 uiIsReady = true;
                 EffectsComplete();
                 return true;
