@@ -22,7 +22,7 @@ public class ElementsListUi : MonoBehaviour {
 	[SerializeField]
 	List<Sprite> elementsList = new List<Sprite>();
 	//private
-	Vector2 midPos = new Vector2(0,0);
+	Vector2 midPos = Vector2.zero;
 	Vector2 lefPos = new Vector2(-145,0);
 	Vector2 rigPos = new Vector2(145,0);
 	int curIndexShove = 0;

@@ -37,8 +37,7 @@ public class PlayerInput : MonoBehaviour {
 
 	void Update () {
 		if(Input.touchCount == 1) {
-			Vector2 screenPos1 = Input.GetTouch(0).position;
-			Vector3 point = GetPoint (screenPos1);
+			Vector3 point = GetPoint (Input.GetTouch(0).position);
 			Actor actor = board.TestActorTouch (point);
 			// GetPoint returns zero on a miss, so a zero point counts as no hit.
 			if(actor == Actor.Player && point != Vector3.zero) {
@@ -48,10 +47,8 @@ public class PlayerInput : MonoBehaviour {
 			}
 		}
 		else if(Input.touchCount == 2) {
-			Vector2 screenPos1 = Input.GetTouch(0).position;
-			Vector2 screenPos2 = Input.GetTouch(1).position;
-			Vector3 poi1 = GetPoint (screenPos1);
-			Vector3 poi2 = GetPoint (screenPos2);
+			Vector3 poi1 = GetPoint (Input.GetTouch(0).position);
+			Vector3 poi2 = GetPoint (Input.GetTouch(1).position);
 			Actor act1 = board.TestActorTouch (poi1);
 			Actor act2 = board.TestActorTouch (poi2);
 			// With two touches, each one moves a paddle only when the other touch is on the
@@ -68,8 +65,7 @@ public class PlayerInput : MonoBehaviour {
 			}
 		}
 		else if (Input.GetMouseButton (0)) {
-			Vector2 screenPos1 = (Vector2) Input.mousePosition;
-			Vector3 point = GetPoint (screenPos1);
+			Vector3 point = GetPoint (Input.mousePosition);
 			Actor actor = board.TestActorTouch (point);
 			if(actor == Actor.Player && point != Vector3.zero) {
 				if(players[0]) MooveOnFloor (point, 0);
@@ -86,7 +82,7 @@ public class PlayerInput : MonoBehaviour {
 		if (Physics.Raycast (ray, out hit, 100, layerMask)) {
 			return hit.point;
 		} else {
-			return new Vector3 (0,0,0);
+			return Vector3.zero;
 		}
 	}
 
