@@ -22,12 +22,12 @@ public class PartCon : MonoBehaviour {
 		if (Mathf.Abs(velocity.x) < 40 && Mathf.Abs(velocity.z) < 40) {
 			return;
 		}
-		Vector3 pos = ballPos - point;
+		Vector3 direction = ballPos - point;
 		// The emitter sits at height 1 over the contact point.
-		Vector3 give = new Vector3 (point.x, 1, point.z);
-			Vector3 take = give + new Vector3 (pos.x, 0, pos.z);
-		partTransform.position = give;
-		partTransform.LookAt (take);
+		Vector3 origin = new Vector3 (point.x, 1, point.z);
+		Vector3 target = origin + new Vector3 (direction.x, 0, direction.z);
+		partTransform.position = origin;
+		partTransform.LookAt (target);
 		myPart_90.Play ();
 		myPart_270.Play ();
 	}

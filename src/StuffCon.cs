@@ -10,12 +10,12 @@ public class StuffCon : MonoBehaviour {
 	public Vector2 spawnBordPos;
 
 	Vector3 lastVelocity;
-	Vector3 lastPos;
+	Vector3 targetPos;
 	float mooveCounter = 0;
 	float stuffSpeed = 2;
 
 	void Start () {
-		lastPos = myRigidbody.position;
+		targetPos = myRigidbody.position;
 	}
 
 	/// <summary>
@@ -26,16 +26,16 @@ public class StuffCon : MonoBehaviour {
 		if (mooveCounter > 1) {
 			return;
 		}
-		float distBtwUnits = Vector3.Distance (myRigidbody.position, lastPos);
+		float distBtwUnits = Vector3.Distance (myRigidbody.position, targetPos);
 		// Guards against division by zero. The tiny distance pushes the counter past 1 at once.
 		if (distBtwUnits == 0) distBtwUnits = 0.0001f;
 		mooveCounter += (stuffSpeed / distBtwUnits);
-		myRigidbody.MovePosition (Vector3.Lerp (myRigidbody.position, lastPos, mooveCounter));
+		myRigidbody.MovePosition (Vector3.Lerp (myRigidbody.position, targetPos, mooveCounter));
 	}
 
 	public void MooveToPoint (Vector3 point) {
 		point = board.TestPlayerPos (point, myActor);
-		lastPos = point;
+		targetPos = point;
 		mooveCounter = 0;
 	}
 
@@ -45,6 +45,6 @@ public class StuffCon : MonoBehaviour {
 	public void Reset () {
 		myRigidbody.Sleep ();
 		myTransform.position = new Vector3 (spawnBordPos.x, 1, spawnBordPos.y);
-		lastPos = myTransform.position;
+		targetPos = myTransform.position;
 	}
 }
