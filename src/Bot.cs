@@ -143,7 +143,6 @@ public class Bot : MonoBehaviour
                     float atbY = ballRig.position.z - (-myPoolCenter.y - poolYp);
                     float atbK = atbX / ballAtbX;
                     float atbYp = atbY / (atbK + 1);
-                    float atbXp = atbY - atbYp;
                     float atbHit = ahc.board.boardsize.x * dir_ATB;
                     float atbHit_y = ballRig.position.z - atbYp;
                     BallRoad atRoad = new BallRoad(new Vector2(ballRig.position.x, ballRig.position.z), new Vector2(atbHit, atbHit_y));
@@ -152,9 +151,7 @@ public class Bot : MonoBehaviour
                     float x_atBort = atRoad.GetXByY(y_atBort);
                     Vector3 return_ATB = new Vector3(x_atBort, 1, y_atBort);
 
-                    float dist_ATBStuff;
-
-                    dist_ATBStuff = atRoad.GetXByY(myStuff.myRigidbody.position.z) - myStuff.myRigidbody.position.x;
+                    float dist_ATBStuff = atRoad.GetXByY(myStuff.myRigidbody.position.z) - myStuff.myRigidbody.position.x;
 
                     if(dist_ATBStuff > minDistToNeedAttack)
                     {
@@ -180,9 +177,7 @@ public class Bot : MonoBehaviour
                 return_ATP = ahc.board.TestPlayerPos(return_ATP, meActor);
 
 
-                float dist_ATPStuff;
-
-                dist_ATPStuff = road.GetXByY(myStuff.myRigidbody.position.z) - myStuff.myRigidbody.position.x;
+                float dist_ATPStuff = road.GetXByY(myStuff.myRigidbody.position.z) - myStuff.myRigidbody.position.x;
 
                 
 
@@ -362,15 +357,13 @@ public class Bot : MonoBehaviour
 
     private List<BotActions> CalculateActions()
     {
-        Situation curSituation = new Situation(new Situation.SituationInputData{ 
+        return new Situation(new Situation.SituationInputData{ 
             ballRig = ballRig, 
             boardSize = ahc.board.boardsize, 
             myStuff = myStuff, 
             enStuff = enemyStuff, 
             myPoolCenter = myPoolCenter
-        });
-        List<BotActions> variabelActions = curSituation.VariabelActions;
-        return variabelActions;
+        }).VariabelActions;
     }
 
     private float lerpCounter;
@@ -419,20 +412,12 @@ public class BallRoad
     /// </summary>
     public Vector2 GetPointByDistance(Vector2 point, float distance)
     {
-        float nIY = 0f;
-        float nIX = GetXByY(nIY);
-        float d = Vector2.Distance(point, new Vector2(nIX, nIY));
-        float d_Y = nIY - point.y;
-        float d_X = nIX - point.x;
-        float _d = d_Y / d;
-        float _d2 = d_X / d;
-        
-        float retX = distance * _d2;
-        float retY = distance * _d;
-        
-        Vector2 tp = new Vector2(retX, retY);
-        Vector2 toRet = point + tp;
+        float crossY = 0f;
+        float crossX = GetXByY(crossY);
+        float crossDist = Vector2.Distance(point, new Vector2(crossX, crossY));
+        float dirY = (crossY - point.y) / crossDist;
+        float dirX = (crossX - point.x) / crossDist;
 
-        return toRet;
+        return point + new Vector2(distance * dirX, distance * dirY);
     }
 }
