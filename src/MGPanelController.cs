@@ -242,7 +242,7 @@ public class MGPanelController : MonoBehaviour{
         clientData.Id = int.Parse(gsd.Id);
         clientData.Name = gsd.Name;
         clientData.Version = StringToFloat(gsd.Version);
-        clientData.Link = (gsd.Link);
+        clientData.Link = gsd.Link;
         clientData.spriteBytes = downloadedImage.bytes;
         Debug.Log("Added element to cache: " + clientData.Name);
         myClientData.gsdMass.RemoveAll(cached => cached.Name == clientData.Name);
