@@ -268,8 +268,7 @@ public class Bot : MonoBehaviour
             ballDir = bvMax > 0 ? new Vector3(bvX / bvMax, 0, bvY / bvMax) : Vector3.zero;
             ballPow = Mathf.Sqrt(bvX * bvX + bvY * bvY);
 
-            Vector3 bpB = ballPos - ballDir;
-            curBallRoad = new BallRoad(ballPos, bpB);
+            curBallRoad = new BallRoad(ballPos, ballPos - ballDir);
 
             
 

@@ -18,8 +18,8 @@ public class GraphicCon : MonoBehaviour {
 	/// Applies the material and records the index in the shared options, so the next SaveData keeps
 	/// it. indexMat must be inside the matching list.
 	/// </summary>
-	public void SetRender (GraphicElement gue, int indexMat) {
-		switch (gue) {
+	public void SetRender (GraphicElement element, int indexMat) {
+		switch (element) {
 		case GraphicElement.Board:
 			boardRenderer.sharedMaterial = boardMaterialsList[indexMat];
 			gc.actualOptions.graphBoard = indexMat;
